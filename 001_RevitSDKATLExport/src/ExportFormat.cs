@@ -1,0 +1,17 @@
+using Revit.SDK.ATLExporter;
+using System.Windows.Forms;
+ 
+
+namespace Revit.SDK.ATLExport
+{
+    /// <summary>
+    /// Define Export format
+    /// </summary>
+    public enum ExportFormat
+    {
+        /// <summary>
+        /// ATL format
+        /// </summary>
+        ATL
+    }
+}
