@@ -1,4 +1,4 @@
-using Revit.SDK.ATLExporter;
+using Revit.SDK.ATLExport;
 using System.Windows.Forms;
  
 

@@ -11,10 +11,11 @@ namespace RevitManifestRegistration
     {
 
         /// <summary>
-        /// Diagnostic output is discarded; calls only build strings.
+        /// Writes a diagnostic message to the console, one line each.
         /// </summary>
         static void message(string text)
         {
+            Console.WriteLine(text);
         }
 
    
