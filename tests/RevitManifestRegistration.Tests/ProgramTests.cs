@@ -34,8 +34,16 @@ namespace RevitManifestRegistration.Tests
         public void RegisterWritesManifestForMatchingYearOnly()
         {
             var console = new StringWriter();
+            TextWriter stdout = Console.Out;
             Console.SetOut(console);
-            Run(root + "\"", "2016");
+            try
+            {
+                Run(root + "\"", "2016");
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
 
             XElement addIn = XElement.Load(manifest2016).Element("AddIn");
             Assert.Equal(root + "\\ATL65Export.dll", (string)addIn.Element("Assembly"));
