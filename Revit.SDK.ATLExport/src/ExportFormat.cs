@@ -1,4 +1,3 @@
-using Revit.SDK.ATLExport;
 using System.Windows.Forms;
  
 
