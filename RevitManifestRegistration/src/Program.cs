@@ -57,22 +57,22 @@ namespace RevitManifestRegistration
 
                 message("Creating manifest and add commands start ...");
                 
-                RevitAddInManifest man = new RevitAddInManifest();
+                RevitAddInManifest manifest = new RevitAddInManifest();
                 
-                RevitAddInCommand section = new RevitAddInCommand(
+                RevitAddInCommand command = new RevitAddInCommand(
                                                                  filename,
                                                                  Guid.NewGuid(),
                                                                  "Revit.SDK.ATLExport.Command",
                                                                  "GARDENOR_"
                                                                  );
 
-                section.Description = "Export to Artlantis Render-Studio 6.5 ATL format";
-                section.Text = "@Export to Artlantis Render-Studio 6.5";
-                section.LanguageType = LanguageType.DotNet;
-                section.VisibilityMode = VisibilityMode.NotVisibleInMacro;
-                section.LongDescription = "LongDescription";
+                command.Description = "Export to Artlantis Render-Studio 6.5 ATL format";
+                command.Text = "@Export to Artlantis Render-Studio 6.5";
+                command.LanguageType = LanguageType.DotNet;
+                command.VisibilityMode = VisibilityMode.NotVisibleInMacro;
+                command.LongDescription = "LongDescription";
 
-                man.AddInCommands.Add(section);
+                manifest.AddInCommands.Add(command);
 
                 message("Creating manifest and add commands end");
 
@@ -100,7 +100,7 @@ namespace RevitManifestRegistration
                             message("Saving to " + allUsersAddinFolder);
                             // SaveAs overwrites any manifest of the same name, so repeated
                             // installs leave one file per product.
-                            man.SaveAs(allUsersAddinFolder);
+                            manifest.SaveAs(allUsersAddinFolder);
                         }
                     }
                 }
