@@ -140,13 +140,13 @@ namespace RevitManifestRegistration
         {
            // Only exact "2011", "2012" or "2016" match; any other year registers or removes
            // nothing, with no error.
-           if (((version.CompareTo("2011")) == 0) && (product.Version == RevitVersion.R2011) )
+           if (version.CompareTo("2011") == 0 && product.Version == RevitVersion.R2011)
               return true;
 
-           if (((version.CompareTo("2012")) == 0) && (product.Version == RevitVersion.R2012) )
+           if (version.CompareTo("2012") == 0 && product.Version == RevitVersion.R2012)
               return true;
            
-           if (((version.CompareTo("2016")) == 0) && (product.Version == RevitVersion.R2016) )
+           if (version.CompareTo("2016") == 0 && product.Version == RevitVersion.R2016)
                return true;
            
            return false;
